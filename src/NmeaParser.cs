@@ -185,6 +185,7 @@ namespace NmeaParser
                 stream.Open();
 
             /* Start listening for NMEA sentences */
+            this.started = true;
             this.readThread = new Thread(new ThreadStart(this.doReading));
             this.readThread.Start();
 
@@ -196,8 +197,7 @@ namespace NmeaParser
             {
                 this.started = false;
                 // Blocks until the reader thread closes the stream and signals on exit, so reset()
-                // below does not race with parser updates from that thread. If the thread never
-                // reached its loop this wait does not return.
+                // below does not race with parser updates from that thread.
                 this.waiter.WaitOne();
                 this.reset();
                 if (gpxLogging && gpx.Opened) gpx.endGPX();
@@ -210,10 +210,6 @@ namespace NmeaParser
         /// </summary>
         private void doReading()
         {
-            // started is set on the reader thread, not in Start, so a second Start call made
-            // before this line runs is not blocked by the guard in Start.
-            this.started = true;
-
             // The outer loop reopens the stream after a read error; an inner break without reopen
             // set ends the thread.
             bool reopen = true;
