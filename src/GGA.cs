@@ -20,19 +20,19 @@ namespace NmeaParser
             // Nothing is parsed until a GGA sentence has been delivered.
             if (parseData == null) return;
 
-            string o = ParseChecksum(parseData);
+            string sentence = ParseChecksum(parseData);
 
-            this.Type = GetPartNumber(o, 0);
-            this.UtcTime = ParseTime(GetPartNumber(o, 1));
-            this.LatitudeDecimal = ParseDegrees(GetPartNumber(o, 2));
-            this.LatitudeDirection = ParseEnum<Direction>(GetPartNumber(o, 3));
-            this.LongitudeDecimal = ParseDegrees(GetPartNumber(o, 4));
-            this.LongitudeDirection = ParseEnum<Direction>(GetPartNumber(o, 5));
-            this.FixQuality = ParseEnum<FixQuality>(GetPartNumber(o, 6));
-            this.Satellites = ParseInt(GetPartNumber(o, 7));
-            this.HorizontalDilution = ParseDouble(GetPartNumber(o, 8));
-            this.Altitude = ParseDouble(GetPartNumber(o, 9));
-            this.AltitudeUnits = ParseEnum<AltUnits>(GetPartNumber(o, 10));
+            this.Type = GetPartNumber(sentence, 0);
+            this.UtcTime = ParseTime(GetPartNumber(sentence, 1));
+            this.LatitudeDecimal = ParseDegrees(GetPartNumber(sentence, 2));
+            this.LatitudeDirection = ParseEnum<Direction>(GetPartNumber(sentence, 3));
+            this.LongitudeDecimal = ParseDegrees(GetPartNumber(sentence, 4));
+            this.LongitudeDirection = ParseEnum<Direction>(GetPartNumber(sentence, 5));
+            this.FixQuality = ParseEnum<FixQuality>(GetPartNumber(sentence, 6));
+            this.Satellites = ParseInt(GetPartNumber(sentence, 7));
+            this.HorizontalDilution = ParseDouble(GetPartNumber(sentence, 8));
+            this.Altitude = ParseDouble(GetPartNumber(sentence, 9));
+            this.AltitudeUnits = ParseEnum<AltUnits>(GetPartNumber(sentence, 10));
         }
     }
 }

@@ -16,15 +16,15 @@ namespace NmeaParser
             // Nothing is parsed until a GLL sentence has been delivered.
             if (parseData == null) return;
 
-            string o = ParseChecksum(parseData);
+            string sentence = ParseChecksum(parseData);
 
-            this.Type = GetPartNumber(o, 0);
-            this.LatitudeDecimal = ParseDegrees(GetPartNumber(o, 1));
-            this.LatitudeDirection = ParseEnum<Direction>(GetPartNumber(o, 2));
-            this.LongitudeDecimal = ParseDegrees(GetPartNumber(o, 3));
-            this.LongitudeDirection = ParseEnum<Direction>(GetPartNumber(o, 4));
-            this.UtcTime = ParseTime(GetPartNumber(o, 5));
-            this.Status = ParseEnum<Status>(GetPartNumber(o, 6));
+            this.Type = GetPartNumber(sentence, 0);
+            this.LatitudeDecimal = ParseDegrees(GetPartNumber(sentence, 1));
+            this.LatitudeDirection = ParseEnum<Direction>(GetPartNumber(sentence, 2));
+            this.LongitudeDecimal = ParseDegrees(GetPartNumber(sentence, 3));
+            this.LongitudeDirection = ParseEnum<Direction>(GetPartNumber(sentence, 4));
+            this.UtcTime = ParseTime(GetPartNumber(sentence, 5));
+            this.Status = ParseEnum<Status>(GetPartNumber(sentence, 6));
         }
     }
 }

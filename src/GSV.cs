@@ -16,9 +16,9 @@ namespace NmeaParser
             set
             {
                 this.parseData = value;
-                string o = ParseChecksum(value);
-                if (GetPartNumber(o, 2) == "1") this.parts.Clear();
-                this.parts.Add(o);
+                string sentence = ParseChecksum(value);
+                if (GetPartNumber(sentence, 2) == "1") this.parts.Clear();
+                this.parts.Add(sentence);
             }
         }
 
@@ -27,8 +27,8 @@ namespace NmeaParser
         {
             get
             {
-                string o = ParseChecksum(this.parseData);
-                return GetPartNumber(o, 1) == GetPartNumber(o, 2);
+                string sentence = ParseChecksum(this.parseData);
+                return GetPartNumber(sentence, 1) == GetPartNumber(sentence, 2);
             }
         }
 
@@ -37,10 +37,10 @@ namespace NmeaParser
             // Nothing is parsed until a GSV sentence has been delivered.
             if (parseData == null) return;
 
-            string o = ParseChecksum(parseData);
+            string sentence = ParseChecksum(parseData);
 
-            this.Type = GetPartNumber(o, 0);
-            this.SatellitesInView = ParseInt(GetPartNumber(o, 3));
+            this.Type = GetPartNumber(sentence, 0);
+            this.SatellitesInView = ParseInt(GetPartNumber(sentence, 3));
 
             // Each part holds up to four groups of PRN, elevation, azimuth and SNR after field 3.
             this.Satellites = new List<Satellite>();

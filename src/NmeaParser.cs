@@ -302,10 +302,10 @@ namespace NmeaParser
             {
                 this.stream.Close();
             }
-            catch (Exception queenFinally)
+            catch (Exception e)
             {
                 // Ignore Port Already Closed Exceptions
-                System.Diagnostics.Debug.WriteLine(queenFinally);
+                System.Diagnostics.Debug.WriteLine(e);
             }
             // Releases Stop, which is waiting for the reader to finish.
             this.waiter.Set();
@@ -446,21 +446,21 @@ namespace NmeaParser
             // than XORed, which gives the same value because 0 XOR x is x.
             int chk = 0;
 
-            foreach (char cVar in sentence)
+            foreach (char c in sentence)
             {
-                if (cVar == '$')
+                if (c == '$')
                 { continue; }
 
-                if (cVar == '*')
+                if (c == '*')
                 { break; }
 
                 if (chk == 0)
                 {
-                    chk = Convert.ToByte(cVar);
+                    chk = Convert.ToByte(c);
                 }
                 else
                 {
-                    chk = chk ^ Convert.ToByte(cVar);
+                    chk = chk ^ Convert.ToByte(c);
                 }
             }
 
@@ -571,16 +571,16 @@ namespace NmeaParser
             // Nothing is parsed until a VTG sentence has been delivered.
             if (parseData == null) return;
 
-            string o = ParseChecksum(parseData);
+            string sentence = ParseChecksum(parseData);
 
-            this.Type = GetPartNumber(o, 0);
-            this.TrueTrackMadeGood = ParseDouble(GetPartNumber(o, 1)); ;
+            this.Type = GetPartNumber(sentence, 0);
+            this.TrueTrackMadeGood = ParseDouble(GetPartNumber(sentence, 1)); ;
             // Fields alternate value and unit letter, so values sit at odd indexes: 1 true track,
             // 3 magnetic track, 5 knots, 7 km/h.
-            this.MagneticTrackMadeGood = ParseDouble(GetPartNumber(o, 3));
+            this.MagneticTrackMadeGood = ParseDouble(GetPartNumber(sentence, 3));
 
-            this.GroundSpeedInKnots = ParseDouble(GetPartNumber(o, 5));
-            this.GroundSpeedInKmph = ParseDouble(GetPartNumber(o, 7));
+            this.GroundSpeedInKnots = ParseDouble(GetPartNumber(sentence, 5));
+            this.GroundSpeedInKmph = ParseDouble(GetPartNumber(sentence, 7));
         }
     }
 }

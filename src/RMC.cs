@@ -21,19 +21,19 @@ namespace NmeaParser
             // Nothing is parsed until an RMC sentence has been delivered.
             if (parseData == null) return;
 
-            string o = ParseChecksum(parseData);
+            string sentence = ParseChecksum(parseData);
 
-            this.Type = GetPartNumber(o, 0);
-            this.UtcTime = ParseTime(GetPartNumber(o, 1));
-            this.Status = ParseEnum<Status>(GetPartNumber(o, 2));
-            this.LatitudeDecimal = ParseDegrees(GetPartNumber(o, 3));
-            this.LatitudeDirection = ParseEnum<Direction>(GetPartNumber(o, 4));
-            this.LongitudeDecimal = ParseDegrees(GetPartNumber(o, 5));
-            this.LongitudeDirection = ParseEnum<Direction>(GetPartNumber(o, 6));
-            this.GroundSpeedInKnots = ParseDouble(GetPartNumber(o, 7));
-            this.TrackMadeGood = ParseDouble(GetPartNumber(o, 8));
+            this.Type = GetPartNumber(sentence, 0);
+            this.UtcTime = ParseTime(GetPartNumber(sentence, 1));
+            this.Status = ParseEnum<Status>(GetPartNumber(sentence, 2));
+            this.LatitudeDecimal = ParseDegrees(GetPartNumber(sentence, 3));
+            this.LatitudeDirection = ParseEnum<Direction>(GetPartNumber(sentence, 4));
+            this.LongitudeDecimal = ParseDegrees(GetPartNumber(sentence, 5));
+            this.LongitudeDirection = ParseEnum<Direction>(GetPartNumber(sentence, 6));
+            this.GroundSpeedInKnots = ParseDouble(GetPartNumber(sentence, 7));
+            this.TrackMadeGood = ParseDouble(GetPartNumber(sentence, 8));
             // ddmmyy; an empty date leaves DateTime's default
-            DateTime.TryParseExact(GetPartNumber(o, 9), "ddMMyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out this.Date);
+            DateTime.TryParseExact(GetPartNumber(sentence, 9), "ddMMyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out this.Date);
         }
     }
 }
