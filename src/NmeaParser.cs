@@ -466,8 +466,7 @@ namespace NmeaParser
 
             // Formatted as two upper-case hex digits so it compares directly with the transmitted
             // checksum, e.g. 10 becomes "0A".
-            string sChk = chk.ToString("X2");
-            return sChk;
+            return chk.ToString("X2");
         }
 
         // Check to see if a sentence is valid.
@@ -574,7 +573,7 @@ namespace NmeaParser
             string sentence = ParseChecksum(parseData);
 
             this.Type = GetPartNumber(sentence, 0);
-            this.TrueTrackMadeGood = ParseDouble(GetPartNumber(sentence, 1)); ;
+            this.TrueTrackMadeGood = ParseDouble(GetPartNumber(sentence, 1));
             // Fields alternate value and unit letter, so values sit at odd indexes: 1 true track,
             // 3 magnetic track, 5 knots, 7 km/h.
             this.MagneticTrackMadeGood = ParseDouble(GetPartNumber(sentence, 3));
